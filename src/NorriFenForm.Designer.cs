@@ -1,0 +1,147 @@
+namespace norriFen
+{
+    partial class NorriFenForm
+    {
+        private System.ComponentModel.IContainer components = null;
+        internal System.Windows.Forms.ToolStrip toolStrip1;
+        internal System.Windows.Forms.ToolStripComboBox toolStripComboBox_COM;
+        internal System.Windows.Forms.ToolStripComboBox toolStripComboBox_USB_Rate;
+        internal System.Windows.Forms.RichTextBox richTextBox1;
+        internal System.Windows.Forms.TabControl tabControl_UnderTAB;
+        private System.Windows.Forms.TabPage tabPage_Message;
+        private System.Windows.Forms.TabPage tabPage_Communication;
+        internal System.Windows.Forms.TextBox textBoxMessage;
+        internal System.Windows.Forms.TextBox textBoxCommunication;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows Form Designer generated code
+
+        private void InitializeComponent()
+        {
+            this.toolStrip1 = new System.Windows.Forms.ToolStrip();
+            this.toolStripComboBox_COM = new System.Windows.Forms.ToolStripComboBox();
+            this.toolStripComboBox_USB_Rate = new System.Windows.Forms.ToolStripComboBox();
+            this.richTextBox1 = new System.Windows.Forms.RichTextBox();
+            this.tabControl_UnderTAB = new System.Windows.Forms.TabControl();
+            this.tabPage_Message = new System.Windows.Forms.TabPage();
+            this.textBoxMessage = new System.Windows.Forms.TextBox();
+            this.tabPage_Communication = new System.Windows.Forms.TabPage();
+            this.textBoxCommunication = new System.Windows.Forms.TextBox();
+            this.toolStrip1.SuspendLayout();
+            this.tabControl_UnderTAB.SuspendLayout();
+            this.tabPage_Message.SuspendLayout();
+            this.tabPage_Communication.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // toolStrip1
+            // 
+            this.toolStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.toolStripComboBox_COM,
+            this.toolStripComboBox_USB_Rate});
+            this.toolStrip1.Location = new System.Drawing.Point(0, 0);
+            this.toolStrip1.Name = "toolStrip1";
+            this.toolStrip1.Size = new System.Drawing.Size(1100, 25);
+            this.toolStrip1.TabIndex = 0;
+            // 
+            // toolStripComboBox_COM
+            // 
+            this.toolStripComboBox_COM.Name = "toolStripComboBox_COM";
+            this.toolStripComboBox_COM.Size = new System.Drawing.Size(120, 25);
+            // 
+            // toolStripComboBox_USB_Rate
+            // 
+            this.toolStripComboBox_USB_Rate.Items.AddRange(new object[] {
+            "9600",
+            "19200",
+            "38400",
+            "57600",
+            "115200",
+            "230400",
+            "460800",
+            "921600"});
+            this.toolStripComboBox_USB_Rate.Name = "toolStripComboBox_USB_Rate";
+            this.toolStripComboBox_USB_Rate.Size = new System.Drawing.Size(75, 25);
+            this.toolStripComboBox_USB_Rate.Text = "115200";
+            // 
+            // richTextBox1
+            // 
+            this.richTextBox1.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.richTextBox1.Location = new System.Drawing.Point(0, 25);
+            this.richTextBox1.Name = "richTextBox1";
+            this.richTextBox1.Size = new System.Drawing.Size(1100, 455);
+            this.richTextBox1.TabIndex = 1;
+            this.richTextBox1.Text = "";
+            this.richTextBox1.WordWrap = false;
+            // 
+            // tabControl_UnderTAB
+            // 
+            this.tabControl_UnderTAB.Controls.Add(this.tabPage_Message);
+            this.tabControl_UnderTAB.Controls.Add(this.tabPage_Communication);
+            this.tabControl_UnderTAB.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.tabControl_UnderTAB.Location = new System.Drawing.Point(0, 480);
+            this.tabControl_UnderTAB.Name = "tabControl_UnderTAB";
+            this.tabControl_UnderTAB.SelectedIndex = 0;
+            this.tabControl_UnderTAB.Size = new System.Drawing.Size(1100, 220);
+            this.tabControl_UnderTAB.TabIndex = 2;
+            // 
+            // tabPage_Message
+            // 
+            this.tabPage_Message.Controls.Add(this.textBoxMessage);
+            this.tabPage_Message.Name = "tabPage_Message";
+            this.tabPage_Message.Text = "Message";
+            // 
+            // textBoxMessage
+            // 
+            this.textBoxMessage.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.textBoxMessage.Multiline = true;
+            this.textBoxMessage.Name = "textBoxMessage";
+            this.textBoxMessage.ScrollBars = System.Windows.Forms.ScrollBars.Both;
+            this.textBoxMessage.WordWrap = false;
+            // 
+            // tabPage_Communication
+            // 
+            this.tabPage_Communication.Controls.Add(this.textBoxCommunication);
+            this.tabPage_Communication.Name = "tabPage_Communication";
+            this.tabPage_Communication.Text = "Communication";
+            // 
+            // textBoxCommunication
+            // 
+            this.textBoxCommunication.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.textBoxCommunication.Multiline = true;
+            this.textBoxCommunication.Name = "textBoxCommunication";
+            this.textBoxCommunication.ScrollBars = System.Windows.Forms.ScrollBars.Both;
+            this.textBoxCommunication.WordWrap = false;
+            // 
+            // NorriFenForm
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(1100, 700);
+            this.Controls.Add(this.richTextBox1);
+            this.Controls.Add(this.tabControl_UnderTAB);
+            this.Controls.Add(this.toolStrip1);
+            this.Name = "NorriFenForm";
+            this.Text = "norriFen";
+            this.toolStrip1.ResumeLayout(false);
+            this.toolStrip1.PerformLayout();
+            this.tabControl_UnderTAB.ResumeLayout(false);
+            this.tabPage_Message.ResumeLayout(false);
+            this.tabPage_Message.PerformLayout();
+            this.tabPage_Communication.ResumeLayout(false);
+            this.tabPage_Communication.PerformLayout();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+
+        }
+
+        #endregion
+    }
+}
