@@ -4,6 +4,9 @@ namespace norriFen
     {
         private System.ComponentModel.IContainer components = null;
         internal System.Windows.Forms.ToolStrip toolStrip1;
+        internal System.Windows.Forms.ToolStripButton toolStripButton_Open;
+        internal System.Windows.Forms.ToolStripButton toolStripButton_Save;
+        internal System.Windows.Forms.ToolStripButton toolStripButton_DualFont;
         internal System.Windows.Forms.ToolStripComboBox toolStripComboBox_COM;
         internal System.Windows.Forms.ToolStripComboBox toolStripComboBox_USB_Rate;
         internal System.Windows.Forms.RichTextBox richTextBox1;
@@ -27,6 +30,9 @@ namespace norriFen
         private void InitializeComponent()
         {
             this.toolStrip1 = new System.Windows.Forms.ToolStrip();
+            this.toolStripButton_Open = new System.Windows.Forms.ToolStripButton();
+            this.toolStripButton_Save = new System.Windows.Forms.ToolStripButton();
+            this.toolStripButton_DualFont = new System.Windows.Forms.ToolStripButton();
             this.toolStripComboBox_COM = new System.Windows.Forms.ToolStripComboBox();
             this.toolStripComboBox_USB_Rate = new System.Windows.Forms.ToolStripComboBox();
             this.richTextBox1 = new System.Windows.Forms.RichTextBox();
@@ -44,12 +50,34 @@ namespace norriFen
             // toolStrip1
             // 
             this.toolStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.toolStripButton_Open,
+            this.toolStripButton_Save,
+            this.toolStripButton_DualFont,
             this.toolStripComboBox_COM,
             this.toolStripComboBox_USB_Rate});
             this.toolStrip1.Location = new System.Drawing.Point(0, 0);
             this.toolStrip1.Name = "toolStrip1";
             this.toolStrip1.Size = new System.Drawing.Size(1100, 25);
             this.toolStrip1.TabIndex = 0;
+            // 
+            // toolStripButton_Open
+            // 
+            this.toolStripButton_Open.Name = "toolStripButton_Open";
+            this.toolStripButton_Open.Text = "Open";
+            this.toolStripButton_Open.Click += new System.EventHandler(this.toolStripButton_Open_Click);
+            // 
+            // toolStripButton_Save
+            // 
+            this.toolStripButton_Save.Name = "toolStripButton_Save";
+            this.toolStripButton_Save.Text = "Save";
+            this.toolStripButton_Save.Click += new System.EventHandler(this.toolStripButton_Save_Click);
+            // 
+            // toolStripButton_DualFont
+            // 
+            this.toolStripButton_DualFont.CheckOnClick = true;
+            this.toolStripButton_DualFont.Name = "toolStripButton_DualFont";
+            this.toolStripButton_DualFont.Text = "DualFont";
+            this.toolStripButton_DualFont.Click += new System.EventHandler(this.toolStripButton_DualFont_Click);
             // 
             // toolStripComboBox_COM
             // 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 
 namespace norriFen
@@ -7,6 +8,7 @@ namespace norriFen
     {
         public static NorriFenForm My;
         public UmePlotForm formUmePlot = null;
+        internal TextBaseCtrl textBaseCtrl;
 
         public NorriFenForm()
         {
@@ -14,6 +16,43 @@ namespace norriFen
             My = this;
             HexCom.mainForm = this;
             new Config();
+            textBaseCtrl = new TextBaseCtrl(richTextBox1);
+            toolStripButton_DualFont.Checked = textBaseCtrl.DualFont;
+        }
+
+        private void toolStripButton_Open_Click(object sender, EventArgs e)
+        {
+            OpenFileDialog dialog = new OpenFileDialog();
+            dialog.InitialDirectory = Config.My.get(Config.root_directory);
+            if (dialog.ShowDialog() == DialogResult.OK)
+            {
+                openFile(dialog.FileName);
+            }
+        }
+
+        internal void openFile(string path)
+        {
+            textBaseCtrl.m_CurentFilePath = path;
+            textBaseCtrl.LoadFile();
+            Text = "norriFen " + path;
+            Config.My.put(Config.root_directory, Path.GetDirectoryName(path));
+        }
+
+        private void toolStripButton_Save_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                textBaseCtrl.SaveFile();
+            }
+            catch (Exception ex)
+            {
+                print_message(ex.Message);
+            }
+        }
+
+        private void toolStripButton_DualFont_Click(object sender, EventArgs e)
+        {
+            textBaseCtrl.DualFont = toolStripButton_DualFont.Checked;
         }
 
         public void print_message(string message)

@@ -15,6 +15,7 @@ namespace norriFen.Tests
         public static string WorkDir()
         {
             // Settings left by earlier tests are written out before the folder changes.
+            Config.My = null;
             GC.Collect();
             GC.WaitForPendingFinalizers();
             string dir = Path.Combine(Path.GetTempPath(), "norriFen-" + Guid.NewGuid().ToString("N"));
