@@ -85,7 +85,7 @@ namespace norriFen
                 String newline = "";
                 // The first line switches drive, for example "D:", because cd alone does not
                 // change the current drive in cmd.
-                sw.WriteLine(di.Root.ToString().Substring(0,2));
+                sw.WriteLine(di.Root.ToString().TrimEnd('\\'));
                 sw.WriteLine("cd \"" + workingFullDirectory + "\"");
                 String s = @"set PATH="+sdkpath+"\\bin;%PATH%";
                 sw.WriteLine(s + newline);
@@ -134,7 +134,7 @@ namespace norriFen
             using (StreamWriter sw = new StreamWriter(batchFullPath, false, Encoding.GetEncoding(932)))
             {
                 String newline = "";
-                sw.WriteLine(di.Root.ToString().Substring(0,2));
+                sw.WriteLine(di.Root.ToString().TrimEnd('\\'));
                 sw.WriteLine("cd \"" + workingFullDirectory + "\"");
                 String s = @"set PATH="+sdkpath+"\\bin;%PATH%";
                 sw.WriteLine(s + newline);

@@ -7,6 +7,7 @@ namespace norriFen
         internal System.Windows.Forms.ToolStripButton toolStripButton_Open;
         internal System.Windows.Forms.ToolStripButton toolStripButton_Save;
         internal System.Windows.Forms.ToolStripButton toolStripButton_DualFont;
+        internal System.Windows.Forms.ToolStripButton toolStripButton_Build;
         internal System.Windows.Forms.ToolStripComboBox toolStripComboBox_COM;
         internal System.Windows.Forms.ToolStripComboBox toolStripComboBox_USB_Rate;
         internal System.Windows.Forms.RichTextBox richTextBox1;
@@ -33,6 +34,7 @@ namespace norriFen
             this.toolStripButton_Open = new System.Windows.Forms.ToolStripButton();
             this.toolStripButton_Save = new System.Windows.Forms.ToolStripButton();
             this.toolStripButton_DualFont = new System.Windows.Forms.ToolStripButton();
+            this.toolStripButton_Build = new System.Windows.Forms.ToolStripButton();
             this.toolStripComboBox_COM = new System.Windows.Forms.ToolStripComboBox();
             this.toolStripComboBox_USB_Rate = new System.Windows.Forms.ToolStripComboBox();
             this.richTextBox1 = new System.Windows.Forms.RichTextBox();
@@ -53,6 +55,7 @@ namespace norriFen
             this.toolStripButton_Open,
             this.toolStripButton_Save,
             this.toolStripButton_DualFont,
+            this.toolStripButton_Build,
             this.toolStripComboBox_COM,
             this.toolStripComboBox_USB_Rate});
             this.toolStrip1.Location = new System.Drawing.Point(0, 0);
@@ -78,6 +81,12 @@ namespace norriFen
             this.toolStripButton_DualFont.Name = "toolStripButton_DualFont";
             this.toolStripButton_DualFont.Text = "DualFont";
             this.toolStripButton_DualFont.Click += new System.EventHandler(this.toolStripButton_DualFont_Click);
+            // 
+            // toolStripButton_Build
+            // 
+            this.toolStripButton_Build.Name = "toolStripButton_Build";
+            this.toolStripButton_Build.Text = "Build";
+            this.toolStripButton_Build.Click += new System.EventHandler(this.toolStripButton_Build_Click);
             // 
             // toolStripComboBox_COM
             // 

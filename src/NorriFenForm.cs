@@ -9,6 +9,7 @@ namespace norriFen
         public static NorriFenForm My;
         public UmePlotForm formUmePlot = null;
         internal TextBaseCtrl textBaseCtrl;
+        private BuildTool buildTool;
 
         public NorriFenForm()
         {
@@ -18,6 +19,7 @@ namespace norriFen
             new Config();
             textBaseCtrl = new TextBaseCtrl(richTextBox1);
             toolStripButton_DualFont.Checked = textBaseCtrl.DualFont;
+            buildTool = new BuildTool(textBoxMessage);
         }
 
         private void toolStripButton_Open_Click(object sender, EventArgs e)
@@ -53,6 +55,28 @@ namespace norriFen
         private void toolStripButton_DualFont_Click(object sender, EventArgs e)
         {
             textBaseCtrl.DualFont = toolStripButton_DualFont.Checked;
+        }
+
+        private void toolStripButton_Build_Click(object sender, EventArgs e)
+        {
+            if (textBaseCtrl.m_changeFlag)
+            {
+                toolStripButton_Save_Click(sender, e);
+            }
+            tabControl_UnderTAB.SelectedTab = tabControl_UnderTAB.TabPages[0];
+            string srcPath = textBaseCtrl.m_CurentFilePath;
+            if (!buildTool.Do_build(srcPath, Config.My.get(Config.sdk_path)))
+            {
+                print_message("【" + srcPath + "】 .S, .c, .cppのファイルではありません。");
+                return;
+            }
+            int line = buildTool.checkBuildError();
+            if (line > 0)
+            {
+                richTextBox1.SelectionStart = richTextBox1.GetFirstCharIndexFromLine(line - 1);
+                richTextBox1.SelectionLength = 0;
+                richTextBox1.ScrollToCaret();
+            }
         }
 
         public void print_message(string message)

@@ -135,10 +135,10 @@ namespace norriFen
                         }
                         else
                         {
-                            // next_addr trails the last stored word by four, so the next
-                            // contiguous word is at next_addr + 8; words that match neither branch
+                            // next_addr is the address of the last stored word, so the next
+                            // contiguous word is at next_addr + 4; words that match neither branch
                             // are dropped.
-                            if (next_addr + 8 == log_addr)
+                            if (next_addr + 4 == log_addr)
                             {
                                 next_addr += 4;
                                 buf[count++] = Convert.ToUInt32(hex.Value, 16);

@@ -11,6 +11,9 @@ namespace norriFen.Tests
 {
     static class Helpers
     {
+        public static readonly string Stubs =
+            Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs"));
+
         /// <summary>A new empty folder, made the working folder as the program would run in it.</summary>
         public static string WorkDir()
         {
