@@ -1,6 +1,6 @@
 # Builds and tests the program, and starts it, under Mono with the stand-ins in stubs/ (see README.md).
-STUBS = stubs/libuser32.so
-ENV = MONO_IOMAP=all LD_LIBRARY_PATH=$(CURDIR)/stubs PATH=$(CURDIR)/stubs:$$PATH
+STUBS = stubs/libuser32.so stubs/libttyshim.so
+ENV = MONO_IOMAP=all LD_LIBRARY_PATH=$(CURDIR)/stubs LD_PRELOAD=$(CURDIR)/stubs/libttyshim.so PATH=$(CURDIR)/stubs:$$PATH
 XVFB = $(if $(DISPLAY),,xvfb-run -a)
 
 test: $(STUBS)
@@ -12,6 +12,6 @@ run: $(STUBS)
 	$(ENV) mono src/bin/Debug/net48/norriFen.exe
 
 stubs/lib%.so: stubs/%.c
-	gcc -shared -fPIC -o $@ $<
+	gcc -shared -fPIC -o $@ $< -ldl
 
 .PHONY: test run

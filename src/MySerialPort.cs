@@ -225,7 +225,7 @@ namespace norriFen
                     catch (Exception ex) { }
                     myPort = null;
                     myPortName = "";
-                    if (HexCom.mySerialPort != null)
+                    if (HexCom.mySerialPort == this)
                     {
                         HexCom.mySerialPort.Stop();
                         HexCom.mySerialPort = null;

@@ -10,6 +10,14 @@ namespace norriFen
         internal System.Windows.Forms.ToolStripButton toolStripButton_Build;
         internal System.Windows.Forms.ToolStripComboBox toolStripComboBox_COM;
         internal System.Windows.Forms.ToolStripComboBox toolStripComboBox_USB_Rate;
+        internal System.Windows.Forms.ToolStripButton toolStripButton_Connect;
+        internal System.Windows.Forms.ToolStripButton toolStripButton_Disconnect;
+        internal System.Windows.Forms.ToolStripButton toolStripButton_Log;
+        internal System.Windows.Forms.ToolStripButton toolStripButton_Write;
+        internal System.Windows.Forms.ToolStripComboBox toolStripComboBox_Address;
+        internal System.Windows.Forms.ToolStripTextBox toolStripTextBox_Size;
+        internal System.Windows.Forms.ToolStripButton toolStripButton_Run;
+        internal System.Windows.Forms.ToolStripButton toolStripButton_Read;
         internal System.Windows.Forms.RichTextBox richTextBox1;
         internal System.Windows.Forms.TabControl tabControl_UnderTAB;
         private System.Windows.Forms.TabPage tabPage_Message;
@@ -37,6 +45,14 @@ namespace norriFen
             this.toolStripButton_Build = new System.Windows.Forms.ToolStripButton();
             this.toolStripComboBox_COM = new System.Windows.Forms.ToolStripComboBox();
             this.toolStripComboBox_USB_Rate = new System.Windows.Forms.ToolStripComboBox();
+            this.toolStripButton_Connect = new System.Windows.Forms.ToolStripButton();
+            this.toolStripButton_Disconnect = new System.Windows.Forms.ToolStripButton();
+            this.toolStripButton_Log = new System.Windows.Forms.ToolStripButton();
+            this.toolStripButton_Write = new System.Windows.Forms.ToolStripButton();
+            this.toolStripComboBox_Address = new System.Windows.Forms.ToolStripComboBox();
+            this.toolStripTextBox_Size = new System.Windows.Forms.ToolStripTextBox();
+            this.toolStripButton_Run = new System.Windows.Forms.ToolStripButton();
+            this.toolStripButton_Read = new System.Windows.Forms.ToolStripButton();
             this.richTextBox1 = new System.Windows.Forms.RichTextBox();
             this.tabControl_UnderTAB = new System.Windows.Forms.TabControl();
             this.tabPage_Message = new System.Windows.Forms.TabPage();
@@ -57,7 +73,15 @@ namespace norriFen
             this.toolStripButton_DualFont,
             this.toolStripButton_Build,
             this.toolStripComboBox_COM,
-            this.toolStripComboBox_USB_Rate});
+            this.toolStripComboBox_USB_Rate,
+            this.toolStripButton_Connect,
+            this.toolStripButton_Disconnect,
+            this.toolStripButton_Log,
+            this.toolStripButton_Write,
+            this.toolStripComboBox_Address,
+            this.toolStripTextBox_Size,
+            this.toolStripButton_Run,
+            this.toolStripButton_Read});
             this.toolStrip1.Location = new System.Drawing.Point(0, 0);
             this.toolStrip1.Name = "toolStrip1";
             this.toolStrip1.Size = new System.Drawing.Size(1100, 25);
@@ -92,6 +116,7 @@ namespace norriFen
             // 
             this.toolStripComboBox_COM.Name = "toolStripComboBox_COM";
             this.toolStripComboBox_COM.Size = new System.Drawing.Size(120, 25);
+            this.toolStripComboBox_COM.DropDown += new System.EventHandler(this.toolStripComboBox_COM_DropDown);
             // 
             // toolStripComboBox_USB_Rate
             // 
@@ -107,6 +132,54 @@ namespace norriFen
             this.toolStripComboBox_USB_Rate.Name = "toolStripComboBox_USB_Rate";
             this.toolStripComboBox_USB_Rate.Size = new System.Drawing.Size(75, 25);
             this.toolStripComboBox_USB_Rate.Text = "115200";
+            // 
+            // toolStripButton_Connect
+            // 
+            this.toolStripButton_Connect.Name = "toolStripButton_Connect";
+            this.toolStripButton_Connect.Text = "Connect";
+            this.toolStripButton_Connect.Click += new System.EventHandler(this.toolStripButton_Connect_Click);
+            // 
+            // toolStripButton_Disconnect
+            // 
+            this.toolStripButton_Disconnect.Name = "toolStripButton_Disconnect";
+            this.toolStripButton_Disconnect.Text = "Disconnect";
+            this.toolStripButton_Disconnect.Click += new System.EventHandler(this.toolStripButton_Disconnect_Click);
+            // 
+            // toolStripButton_Log
+            // 
+            this.toolStripButton_Log.Name = "toolStripButton_Log";
+            this.toolStripButton_Log.Text = "Log";
+            this.toolStripButton_Log.Click += new System.EventHandler(this.toolStripButton_Log_Click);
+            // 
+            // toolStripButton_Write
+            // 
+            this.toolStripButton_Write.Name = "toolStripButton_Write";
+            this.toolStripButton_Write.Text = "Write";
+            this.toolStripButton_Write.Click += new System.EventHandler(this.toolStripButton_Write_Click);
+            // 
+            // toolStripComboBox_Address
+            // 
+            this.toolStripComboBox_Address.Name = "toolStripComboBox_Address";
+            this.toolStripComboBox_Address.Size = new System.Drawing.Size(90, 25);
+            this.toolStripComboBox_Address.Text = "9D000000";
+            // 
+            // toolStripTextBox_Size
+            // 
+            this.toolStripTextBox_Size.Name = "toolStripTextBox_Size";
+            this.toolStripTextBox_Size.Size = new System.Drawing.Size(30, 25);
+            this.toolStripTextBox_Size.Text = "10";
+            // 
+            // toolStripButton_Run
+            // 
+            this.toolStripButton_Run.Name = "toolStripButton_Run";
+            this.toolStripButton_Run.Text = "Run";
+            this.toolStripButton_Run.Click += new System.EventHandler(this.toolStripButton_Run_Click);
+            // 
+            // toolStripButton_Read
+            // 
+            this.toolStripButton_Read.Name = "toolStripButton_Read";
+            this.toolStripButton_Read.Text = "Read";
+            this.toolStripButton_Read.Click += new System.EventHandler(this.toolStripButton_Read_Click);
             // 
             // richTextBox1
             // 
@@ -167,6 +240,7 @@ namespace norriFen
             this.Controls.Add(this.toolStrip1);
             this.Name = "NorriFenForm";
             this.Text = "norriFen";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.NorriFenForm_FormClosing);
             this.toolStrip1.ResumeLayout(false);
             this.toolStrip1.PerformLayout();
             this.tabControl_UnderTAB.ResumeLayout(false);

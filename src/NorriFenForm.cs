@@ -79,6 +79,112 @@ namespace norriFen
             }
         }
 
+        //COMポートの一覧をドロップダウンに表示する
+        private void toolStripComboBox_COM_DropDown(object sender, EventArgs e)
+        {
+            toolStripComboBox_COM.Items.Clear();
+            toolStripComboBox_COM.Items.AddRange(MySerialPort.getComList().ToArray());
+        }
+
+        private void toolStripButton_Connect_Click(object sender, EventArgs e)
+        {
+            toolStripButton_Disconnect_Click(sender, e);
+            MySerialPort port = new MySerialPort();
+            port.DataReceived += HexCom.dataReceived;
+            try
+            {
+                port.StartComPort(toolStripComboBox_COM.Text);
+                HexCom.mySerialPort = port;
+            }
+            catch (Exception ex)
+            {
+                print_message(ex.Message);
+            }
+        }
+
+        private void toolStripButton_Disconnect_Click(object sender, EventArgs e)
+        {
+            if (HexCom.mySerialPort != null)
+            {
+                HexCom.mySerialPort.Stop();
+                HexCom.mySerialPort = null;
+            }
+        }
+
+        private void NorriFenForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            toolStripButton_Disconnect_Click(sender, e);
+        }
+
+        //通信ログファイルの開始と終了
+        private void toolStripButton_Log_Click(object sender, EventArgs e)
+        {
+            if (HexCom.streamWriter != null)
+            {
+                stopLog();
+                return;
+            }
+            SaveFileDialog dialog = new SaveFileDialog();
+            dialog.InitialDirectory = Config.My.get(Config.root_directory);
+            if (dialog.ShowDialog() == DialogResult.OK)
+            {
+                startLog(dialog.FileName);
+            }
+        }
+
+        internal void startLog(string path)
+        {
+            HexCom.streamWriter = new StreamWriter(path);
+            toolStripButton_Log.Checked = true;
+        }
+
+        internal void stopLog()
+        {
+            StreamWriter writer = HexCom.streamWriter;
+            HexCom.streamWriter = null;
+            writer.Close();
+            toolStripButton_Log.Checked = false;
+        }
+
+        private void toolStripButton_Write_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                HexCom.send_umeHex(textBaseCtrl.m_CurentFilePath + ".hex");
+            }
+            catch (Exception ex)
+            {
+                print_message(ex.Message);
+            }
+        }
+
+        private void toolStripButton_Run_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                Config.setCombBox(toolStripComboBox_Address);
+                HexCom.send_JUMP_commad(Convert.ToUInt32(toolStripComboBox_Address.Text, 16));
+            }
+            catch (Exception ex)
+            {
+                print_message(ex.Message);
+            }
+        }
+
+        private void toolStripButton_Read_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                Config.setCombBox(toolStripComboBox_Address);
+                HexCom.send_GetUmeHex(Convert.ToUInt32(toolStripComboBox_Address.Text, 16),
+                    Convert.ToUInt16(toolStripTextBox_Size.Text, 16));
+            }
+            catch (Exception ex)
+            {
+                print_message(ex.Message);
+            }
+        }
+
         public void print_message(string message)
         {
             textBoxMessage.AppendText(message + "\r\n");

@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -41,6 +43,70 @@ namespace norriFen.Tests
                 Thread.Sleep(10);
             }
             return true;
+        }
+    }
+
+    /// <summary>
+    /// The board's end of a pseudo terminal made by socat: the program connects to Port, and what
+    /// it sends comes out of socat's standard output.
+    /// </summary>
+    sealed class Board : IDisposable
+    {
+        public readonly string Port;
+        private readonly Process socat;
+        private readonly MemoryStream received = new MemoryStream();
+
+        public Board(string dir)
+        {
+            Port = Path.Combine(dir, "ttyUSB0");
+            ProcessStartInfo info = new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + Port + " stdio");
+            info.UseShellExecute = false;
+            info.RedirectStandardInput = true;
+            info.RedirectStandardOutput = true;
+            socat = Process.Start(info);
+            Thread reader = new Thread(() =>
+            {
+                byte[] buffer = new byte[4096];
+                int n;
+                while ((n = socat.StandardOutput.BaseStream.Read(buffer, 0, buffer.Length)) > 0)
+                {
+                    lock (received)
+                    {
+                        received.Write(buffer, 0, n);
+                    }
+                }
+            });
+            reader.IsBackground = true;
+            reader.Start();
+            Assert.True(Helpers.WaitFor(() => File.Exists(Port)));
+        }
+
+        public string Received
+        {
+            get
+            {
+                lock (received)
+                {
+                    return Encoding.ASCII.GetString(received.ToArray());
+                }
+            }
+        }
+
+        public void Send(byte[] bytes)
+        {
+            socat.StandardInput.BaseStream.Write(bytes, 0, bytes.Length);
+            socat.StandardInput.BaseStream.Flush();
+        }
+
+        public void Send(string text)
+        {
+            Send(Encoding.ASCII.GetBytes(text));
+        }
+
+        public void Dispose()
+        {
+            socat.Kill();
+            socat.WaitForExit();
         }
     }
 }
