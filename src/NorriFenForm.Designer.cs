@@ -18,6 +18,8 @@ namespace norriFen
         internal System.Windows.Forms.ToolStripTextBox toolStripTextBox_Size;
         internal System.Windows.Forms.ToolStripButton toolStripButton_Run;
         internal System.Windows.Forms.ToolStripButton toolStripButton_Read;
+        internal System.Windows.Forms.ToolStripButton toolStripButton_Plot;
+        internal System.Windows.Forms.ToolStripButton toolStripButton_Record;
         internal System.Windows.Forms.RichTextBox richTextBox1;
         internal System.Windows.Forms.TabControl tabControl_UnderTAB;
         private System.Windows.Forms.TabPage tabPage_Message;
@@ -53,6 +55,8 @@ namespace norriFen
             this.toolStripTextBox_Size = new System.Windows.Forms.ToolStripTextBox();
             this.toolStripButton_Run = new System.Windows.Forms.ToolStripButton();
             this.toolStripButton_Read = new System.Windows.Forms.ToolStripButton();
+            this.toolStripButton_Plot = new System.Windows.Forms.ToolStripButton();
+            this.toolStripButton_Record = new System.Windows.Forms.ToolStripButton();
             this.richTextBox1 = new System.Windows.Forms.RichTextBox();
             this.tabControl_UnderTAB = new System.Windows.Forms.TabControl();
             this.tabPage_Message = new System.Windows.Forms.TabPage();
@@ -81,7 +85,9 @@ namespace norriFen
             this.toolStripComboBox_Address,
             this.toolStripTextBox_Size,
             this.toolStripButton_Run,
-            this.toolStripButton_Read});
+            this.toolStripButton_Read,
+            this.toolStripButton_Plot,
+            this.toolStripButton_Record});
             this.toolStrip1.Location = new System.Drawing.Point(0, 0);
             this.toolStrip1.Name = "toolStrip1";
             this.toolStrip1.Size = new System.Drawing.Size(1100, 25);
@@ -180,6 +186,18 @@ namespace norriFen
             this.toolStripButton_Read.Name = "toolStripButton_Read";
             this.toolStripButton_Read.Text = "Read";
             this.toolStripButton_Read.Click += new System.EventHandler(this.toolStripButton_Read_Click);
+            // 
+            // toolStripButton_Plot
+            // 
+            this.toolStripButton_Plot.Name = "toolStripButton_Plot";
+            this.toolStripButton_Plot.Text = "Plot";
+            this.toolStripButton_Plot.Click += new System.EventHandler(this.toolStripButton_Plot_Click);
+            // 
+            // toolStripButton_Record
+            // 
+            this.toolStripButton_Record.Name = "toolStripButton_Record";
+            this.toolStripButton_Record.Text = "Record";
+            this.toolStripButton_Record.Click += new System.EventHandler(this.toolStripButton_Record_Click);
             // 
             // richTextBox1
             // 

@@ -185,6 +185,53 @@ namespace norriFen
             }
         }
 
+        private void toolStripButton_Plot_Click(object sender, EventArgs e)
+        {
+            if (formUmePlot == null)
+            {
+                formUmePlot = new UmePlotForm(this);
+                formUmePlot.Show();
+            }
+            else
+            {
+                formUmePlot.Activate();
+            }
+        }
+
+        //ADCデータのCSVとWAVEファイルへの記録の開始と終了
+        private void toolStripButton_Record_Click(object sender, EventArgs e)
+        {
+            if (UmePlotForm.streamCSVWriter != null)
+            {
+                stopRecord();
+                return;
+            }
+            SaveFileDialog dialog = new SaveFileDialog();
+            dialog.InitialDirectory = Config.My.get(Config.root_directory);
+            dialog.Filter = "CSV|*.csv";
+            if (dialog.ShowDialog() == DialogResult.OK)
+            {
+                startRecord(dialog.FileName);
+            }
+        }
+
+        internal void startRecord(string path)
+        {
+            Wave.Open(Path.ChangeExtension(path, ".wav"));
+            UmePlotForm.dataCount = 0;
+            UmePlotForm.streamCSVWriter = new StreamWriter(path);
+            toolStripButton_Record.Checked = true;
+        }
+
+        internal void stopRecord()
+        {
+            StreamWriter writer = UmePlotForm.streamCSVWriter;
+            UmePlotForm.streamCSVWriter = null;
+            writer.Close();
+            Wave.Close();
+            toolStripButton_Record.Checked = false;
+        }
+
         public void print_message(string message)
         {
             textBoxMessage.AppendText(message + "\r\n");

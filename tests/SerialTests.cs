@@ -8,7 +8,7 @@ namespace norriFen.Tests
     public class SerialTests
     {
         /// <summary>The main window, shown and connected to the board as the user would.</summary>
-        private static NorriFenForm Connect(Board board)
+        internal static NorriFenForm Connect(Board board)
         {
             NorriFenForm form = new NorriFenForm();
             form.Show();
