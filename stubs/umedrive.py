@@ -43,7 +43,8 @@ def main():
     print("board on " + link, flush=True)
     memory = {}
     received = b""
-    inputs = [master, sys.stdin]
+    typed = b""
+    inputs = [master, 0]
     while True:
         ready = select.select(inputs, [], [])[0]
         if master in ready:
@@ -55,12 +56,14 @@ def main():
                 reply = answer(line, memory)
                 if reply:
                     os.write(master, (reply + "\r\n").encode("ascii"))
-        if sys.stdin in ready:
-            line = sys.stdin.readline()
-            if line:
-                os.write(master, (line.rstrip("\n") + "\r\n").encode("ascii", "replace"))
-            else:
-                inputs.remove(sys.stdin)
+        if 0 in ready:
+            data = os.read(0, 4096)
+            if not data:
+                inputs.remove(0)
+            typed += data
+            while b"\n" in typed:
+                line, typed = typed.split(b"\n", 1)
+                os.write(master, line.rstrip(b"\r") + b"\r\n")
 
 
 if __name__ == "__main__":
