@@ -76,6 +76,7 @@ namespace norriFen
                 richTextBox1.SelectionStart = richTextBox1.GetFirstCharIndexFromLine(line - 1);
                 richTextBox1.SelectionLength = 0;
                 richTextBox1.ScrollToCaret();
+                richTextBox1.Focus();
             }
         }
 
