@@ -65,7 +65,8 @@ namespace norriFen.Tests
                 board.Send("ADC_START1\r\n0003\r\n");
                 board.Send(new byte[] { 0x34, 0x12, 0x78, 0x56, 0x01, 0x00 });
 
-                Assert.True(Helpers.WaitFor(() => UmePlotForm.dataCount == 3 && UmePlotForm.adc_datas == null));
+                Assert.True(Helpers.WaitFor(() => form.textBoxCommunication.Text == "ADC_START1\r\n0003\r\n"
+                    && UmePlotForm.dataCount == 3 && UmePlotForm.adc_datas == null));
                 form.stopRecord();
                 Assert.Equal("1,4660\r\n2,22136\r\n3,1\r\n", File.ReadAllText(csv));
                 Tuple<short, int, short[]> wave = ReadWave(Path.Combine(dir, "adc.wav"));
