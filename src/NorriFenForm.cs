@@ -125,12 +125,20 @@ namespace norriFen
                 stopLog();
                 return;
             }
+            string path = askSaveFileName("");
+            if (path != null)
+            {
+                startLog(path);
+            }
+        }
+
+        //保存ファイル名をroot_directoryから選ぶ。キャンセルのときはnull
+        private string askSaveFileName(string filter)
+        {
             SaveFileDialog dialog = new SaveFileDialog();
             dialog.InitialDirectory = Config.My.get(Config.root_directory);
-            if (dialog.ShowDialog() == DialogResult.OK)
-            {
-                startLog(dialog.FileName);
-            }
+            dialog.Filter = filter;
+            return dialog.ShowDialog() == DialogResult.OK ? dialog.FileName : null;
         }
 
         internal void startLog(string path)
@@ -207,12 +215,10 @@ namespace norriFen
                 stopRecord();
                 return;
             }
-            SaveFileDialog dialog = new SaveFileDialog();
-            dialog.InitialDirectory = Config.My.get(Config.root_directory);
-            dialog.Filter = "CSV|*.csv";
-            if (dialog.ShowDialog() == DialogResult.OK)
+            string path = askSaveFileName("CSV|*.csv");
+            if (path != null)
             {
-                startRecord(dialog.FileName);
+                startRecord(path);
             }
         }
 
