@@ -59,7 +59,7 @@ namespace norriFen.Tests
         [Fact]
         public void ListingGapsAreZeroFilledAndOutsideLinesSkipped()
         {
-            string dir = Helpers.WorkDir();
+            Helpers.WorkDir();
             File.WriteAllText("a.lst.txt",
                 "Disassembly of section .text:\n" +
                 "9d000000 <main>:\n" +

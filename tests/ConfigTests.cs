@@ -10,7 +10,7 @@ namespace norriFen.Tests
         [Fact]
         public void ReadsKeyValueLinesAndSkipsMalformedOnes()
         {
-            string dir = Helpers.WorkDir();
+            Helpers.WorkDir();
             File.WriteAllText("appconf.txt", "sdk_path=C:\\xc32\nno equals sign\na=b=c\nroot_directory=/no/such/folder\n");
 
             Config config = new Config();
