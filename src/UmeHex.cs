@@ -61,8 +61,8 @@ namespace norriFen
             StreamWriter sw = new StreamWriter(hexPath);
             while (sr.Peek() != -1)
             {
-                // Flushing before a line is read keeps a record at four words, although a gap fill
-                // below can still add more before the next check.
+                // Flushing before a line is read keeps a record at four words; a gap fill below
+                // flushes on its own.
                 if (count >= 4)
                 {
                     hexWrite(sw, ref start_addr, buf, ref count); 
@@ -145,12 +145,17 @@ namespace norriFen
                             }
                             else if (next_addr < log_addr)
                             {
-                                // A forward gap is filled with zero words until the new address;
-                                // addresses at or behind next_addr are ignored.
+                                // A forward gap is filled with zero words until the new address,
+                                // four words a record; addresses at or behind next_addr are ignored.
                                 while (next_addr + 4 < log_addr)
                                 {
                                     next_addr += 4;
                                     buf[count++] = 0;
+                                    if (count >= 4)
+                                    {
+                                        hexWrite(sw, ref start_addr, buf, ref count);
+                                        start_addr = next_addr + 4;
+                                    }
                                 }
                                 next_addr = log_addr;
                                 buf[count++] = Convert.ToUInt32(hex.Value, 16);

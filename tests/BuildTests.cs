@@ -80,5 +80,25 @@ namespace norriFen.Tests
             Assert.Equal(new[] { first + HexCom.checkSum(first), second + HexCom.checkSum(second) },
                 File.ReadAllLines("a.hex"));
         }
+
+        [Fact]
+        public void LongListingGapIsWrittenInFourWordRecords()
+        {
+            Helpers.WorkDir();
+            File.WriteAllText("a.lst.txt",
+                "Disassembly of section .text:\n" +
+                "9d000000:\t11111111 \tnop\n" +
+                "\t...\n" +
+                "9d000800:\t22222222 \tnop\n");
+
+            UmeHex.create_lst_to_hex("a.lst.txt", "a.hex");
+
+            string[] records = File.ReadAllLines("a.hex");
+            string second = "S109D00001000" + new string('0', 32);
+            string last = "S049D0008000022222222";
+            Assert.Equal(129, records.Length);
+            Assert.Equal(second + HexCom.checkSum(second), records[1]);
+            Assert.Equal(last + HexCom.checkSum(last), records[128]);
+        }
     }
 }
