@@ -203,6 +203,7 @@ namespace norriFen
                         if (bufferOverFlag)
                         {
                             buffThread[counter++] = (byte)byteData;
+                            bufferOverFlag = false;
                         }
                     }
                     //受信タイムアウトの時（the operation is not completed before the time-out period ends）

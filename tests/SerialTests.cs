@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using Xunit;
 
 namespace norriFen.Tests
@@ -35,6 +38,30 @@ namespace norriFen.Tests
                 Assert.Equal(new[] { "hello", "world" }, File.ReadAllLines(Path.Combine(dir, "com.log")));
                 form.Close();
             }
+        }
+
+        [Fact]
+        public void OverlongLineIsCutAndTheNextLineKeptWhole()
+        {
+            // The lines are taken from the port directly: Mono's text box lays out a 4096 character
+            // line for half a minute.
+            string dir = Helpers.WorkDir();
+            NorriFenForm form = new NorriFenForm();
+            form.Show();
+            MySerialPort port = new MySerialPort();
+            List<string> lines = new List<string>();
+            port.DataReceived += data => { lock (lines) lines.Add(HexCom.get_string(data)); };
+            using (Board board = new Board(dir))
+            {
+                port.StartComPort(board.Port);
+
+                board.Send(new string('a', 4100) + "\r\nabc\r\n");
+
+                Assert.True(Helpers.WaitFor(() => lines.Count == 3));
+                Assert.Equal(new[] { new string('a', 4096), "aaaa", "abc" }, lines);
+                port.Stop();
+            }
+            form.Close();
         }
 
         [Fact]
