@@ -224,7 +224,7 @@ namespace norriFen
                                 }));
                     }
                     catch (Exception ex) { }
-                    myPort = null;
+                    Stop();
                     myPortName = "";
                     if (HexCom.mySerialPort == this)
                     {

@@ -146,10 +146,25 @@ namespace norriFen.Tests
             System.Threading.Thread.Sleep(200);
             Assert.True(HexCom.mySerialPort.isOpen());
 
+            string pty = LinkTarget(board.Port);
             board.Dispose();
             Assert.True(Helpers.WaitFor(() => HexCom.mySerialPort == null));
             Assert.Equal("", form.toolStripComboBox_COM.Text);
+            // The lost board's port is closed, not left open.
+            Assert.DoesNotContain(pty,
+                Directory.GetFiles("/proc/self/fd").Select(fd => LinkTarget(fd).Replace(" (deleted)", "")));
             form.Close();
+        }
+
+        [DllImport("libc")]
+        private static extern int readlink(string path, byte[] buffer, int size);
+
+        /// <summary>Where a symbolic link points, or "" when it is gone.</summary>
+        private static string LinkTarget(string path)
+        {
+            byte[] buffer = new byte[256];
+            int n = readlink(path, buffer, buffer.Length);
+            return n < 0 ? "" : Encoding.ASCII.GetString(buffer, 0, n);
         }
     }
 }
