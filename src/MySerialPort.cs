@@ -250,6 +250,7 @@ namespace norriFen
             catch (Exception ex)
             {
                 MessageBox.Show("USBを接続し直して、再接続すてください。USB送信エラー例外：" + ex.Message);
+                throw;
             }
 
         }
