@@ -32,7 +32,7 @@ namespace norriFen
                 byte[] rbuff = encoding.GetBytes(message);
                 stream.Write(rbuff, 0, rbuff.Length);
                 rbuff = new byte[fi.Length];
-                FileStream fis = new FileStream(fi.FullName, FileMode.Open);
+                FileStream fis = new FileStream(fi.FullName, FileMode.Open, FileAccess.Read);
                 int offset = 0;
                 do
                 {
