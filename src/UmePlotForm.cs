@@ -326,6 +326,7 @@ namespace norriFen
         private void UmePlotForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             myDoubleBuffer.Dispose();
+            timer.Dispose();
             norriFenForm.formUmePlot = null;
         }
     }
@@ -337,6 +338,7 @@ namespace norriFen
     class DoubleBuffer : IDisposable
     {
         private BufferedGraphics myBuffer;
+        private Graphics myGraphics;
         private Control _Control;
         public DoubleBuffer(Control control)
         {
@@ -345,7 +347,8 @@ namespace norriFen
             // doubles it.
             Dispose();
             BufferedGraphicsContext context = BufferedGraphicsManager.Current;
-            myBuffer = context.Allocate(control.CreateGraphics(), control.DisplayRectangle);
+            myGraphics = control.CreateGraphics();
+            myBuffer = context.Allocate(myGraphics, control.DisplayRectangle);
             _Control.Paint+=new PaintEventHandler(Paint);
         }
         void Paint(object sender, PaintEventArgs e)
@@ -363,6 +366,7 @@ namespace norriFen
             {
                 myBuffer.Dispose();
                 myBuffer = null;
+                myGraphics.Dispose();
             }
             _Control.Paint-=new PaintEventHandler(Paint);
         }
