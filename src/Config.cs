@@ -91,7 +91,7 @@ namespace norriFen
         /// Moves the current text to the top of the list, adding it if new, like a recent entries
         /// list; empty text is ignored.
         /// </summary>
-        static public void setCombBox(ToolStripComboBox cbox)
+        static public void setComboBox(ToolStripComboBox cbox)
         {
             String val = cbox.Text;
             if (val == "")

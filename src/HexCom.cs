@@ -18,7 +18,7 @@ namespace norriFen
 
         private static int MAX_QUE = 65535;     //データQueueのMAX量
         //受信テータキュー
-        private static BlockingCollection<string> qeue = new BlockingCollection<string>(MAX_QUE);
+        private static BlockingCollection<string> queue = new BlockingCollection<string>(MAX_QUE);
 
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace norriFen
         /// </summary>
         public static void SetRecDataWithQueTaskRun()
         {
-            foreach (var sv in qeue.GetConsumingEnumerable())
+            foreach (var sv in queue.GetConsumingEnumerable())
             {
                 Console.Write(sv + "\n");
                 if(streamWriter!=null)
@@ -85,10 +85,10 @@ namespace norriFen
                 UmePlotForm.out_channel_bits = 2;
             }
 
-            if (!qeue.TryAdd(strMessage, -1) || qeue.Count > MAX_QUE)
+            if (!queue.TryAdd(strMessage, -1) || queue.Count > MAX_QUE)
             {
                 //受信バッファが溢れた時
-                mainForm.print_message("受信スレッド内　Queue記憶数：" + qeue.Count);
+                mainForm.print_message("受信スレッド内　Queue記憶数：" + queue.Count);
             }
             if (task == null)
             {
@@ -185,7 +185,7 @@ namespace norriFen
         }
 
 
-        public static void send_JUMP_commad(uint start_addr)
+        public static void send_JUMP_command(uint start_addr)
         {
 
             //書き込みデータ送信

@@ -34,7 +34,7 @@ namespace norriFen
 
         internal void openFile(string path)
         {
-            textBaseCtrl.m_CurentFilePath = path;
+            textBaseCtrl.m_CurrentFilePath = path;
             textBaseCtrl.LoadFile();
             Text = "norriFen " + path;
             Config.My.put(Config.root_directory, Path.GetDirectoryName(path));
@@ -64,7 +64,7 @@ namespace norriFen
                 toolStripButton_Save_Click(sender, e);
             }
             tabControl_UnderTAB.SelectedTab = tabControl_UnderTAB.TabPages[0];
-            string srcPath = textBaseCtrl.m_CurentFilePath;
+            string srcPath = textBaseCtrl.m_CurrentFilePath;
             if (!buildTool.Do_build(srcPath, Config.My.get(Config.sdk_path)))
             {
                 print_message("【" + srcPath + "】 .S, .c, .cppのファイルではありません。");
@@ -159,7 +159,7 @@ namespace norriFen
         {
             try
             {
-                HexCom.send_umeHex(textBaseCtrl.m_CurentFilePath + ".hex");
+                HexCom.send_umeHex(textBaseCtrl.m_CurrentFilePath + ".hex");
             }
             catch (Exception ex)
             {
@@ -171,8 +171,8 @@ namespace norriFen
         {
             try
             {
-                Config.setCombBox(toolStripComboBox_Address);
-                HexCom.send_JUMP_commad(Convert.ToUInt32(toolStripComboBox_Address.Text, 16));
+                Config.setComboBox(toolStripComboBox_Address);
+                HexCom.send_JUMP_command(Convert.ToUInt32(toolStripComboBox_Address.Text, 16));
             }
             catch (Exception ex)
             {
@@ -184,7 +184,7 @@ namespace norriFen
         {
             try
             {
-                Config.setCombBox(toolStripComboBox_Address);
+                Config.setComboBox(toolStripComboBox_Address);
                 HexCom.send_GetUmeHex(Convert.ToUInt32(toolStripComboBox_Address.Text, 16),
                     Convert.ToUInt16(toolStripTextBox_Size.Text, 16));
             }

@@ -36,7 +36,7 @@ namespace norriFen
         public TextBoxBase text = null;
         public void SaveFile()
         {
-            if (m_CurentFilePath == "")
+            if (m_CurrentFilePath == "")
             {
                 throw new Exception("保存ファイル名が設定されていません。");
             }
@@ -47,7 +47,7 @@ namespace norriFen
 
             byteDataText = enc.GetBytes(tmp_s);
             //以下の２文は、StreamWriterと交換で使える（ファイルのクリエイト）
-            using (FileStream fs = System.IO.File.Create(m_CurentFilePath))
+            using (FileStream fs = System.IO.File.Create(m_CurrentFilePath))
             {
                 fs.Write(byteDataText, 0, byteDataText.Length);
                 m_changeFlag = false;
@@ -58,13 +58,13 @@ namespace norriFen
         /// </summary>
         public void LoadFile()
         {
-            if (m_CurentFilePath == "")
+            if (m_CurrentFilePath == "")
             {
                 return;
             }
-            FileInfo fi = new FileInfo(m_CurentFilePath);
+            FileInfo fi = new FileInfo(m_CurrentFilePath);
             byte[] data = new byte[fi.Length];
-            using (FileStream fs = System.IO.File.OpenRead(m_CurentFilePath))
+            using (FileStream fs = System.IO.File.OpenRead(m_CurrentFilePath))
             {
                 fs.Read(data, 0, (int)fi.Length);
 
@@ -84,7 +84,7 @@ namespace norriFen
 
         //テキスト変更フラグ（変更されたら他処理させてきれいにこのフラグを元に戻す）
         public bool m_changeFlag = false;
-        public string m_CurentFilePath = "";
+        public string m_CurrentFilePath = "";
 
         //フォント情報
         public System.Drawing.Font font = new System.Drawing.Font("ＭＳ ゴシック", 11.5f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)128));

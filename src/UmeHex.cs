@@ -101,18 +101,18 @@ namespace norriFen
                         Group hex = m.Groups[2];
                         if (start_addr == 0xffffffff)
                         {
-                            bool cndition = false;
+                            bool condition = false;
                             // A new block only starts at an address inside one of these two
                             // ranges; lines outside them are skipped while no block is open.
                             if (log_addr >= 0x80005000 && log_addr <= 0x80009FC0)
                             {
-                                cndition = true;
+                                condition = true;
                             }
                             if (log_addr >= 0x9D000000 && log_addr < 0x9D03F000)
                             {
-                                cndition = true;
+                                condition = true;
                             }
-                            if (cndition)
+                            if (condition)
                             {
                                 start_addr = next_addr = log_addr;
                                 buf[count++] = Convert.ToUInt32(m.Groups[2].Value, 16);

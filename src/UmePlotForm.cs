@@ -32,7 +32,7 @@ namespace norriFen
         private short[] draw_datas;
         static public StreamWriter streamCSVWriter = null;
         static public int dataCount = 0;
-        static public string writeCSVsreing = "";
+        static public string writeCSVstring = "";
         public UmePlotForm()
         {
             InitializeComponent();
@@ -66,19 +66,19 @@ namespace norriFen
                 int cnt = (dataCount - 1) / 2 + 1;
                 if (dataCount % 2 == 1)
                 {
-                    writeCSVsreing = string.Format("{0},{1},", cnt, data);
+                    writeCSVstring = string.Format("{0},{1},", cnt, data);
                 }
                 else
                 {
-                    writeCSVsreing += data + "\r\n";
-                    streamCSVWriter.Write(writeCSVsreing);
+                    writeCSVstring += data + "\r\n";
+                    streamCSVWriter.Write(writeCSVstring);
                     
                 }
             }
             else
             {
-                writeCSVsreing = string.Format("{0},{1}\r\n",dataCount , data);
-                streamCSVWriter.Write(writeCSVsreing);
+                writeCSVstring = string.Format("{0},{1}\r\n",dataCount , data);
+                streamCSVWriter.Write(writeCSVstring);
             }
         }
 

@@ -26,7 +26,7 @@ namespace norriFen.Tests
             form.toolStripButton_Build.PerformClick();
 
             Assert.Contains("Build successful", form.textBoxMessage.Text);
-            string record = File.ReadAllLines(form.textBaseCtrl.m_CurentFilePath + ".hex")[0];
+            string record = File.ReadAllLines(form.textBaseCtrl.m_CurrentFilePath + ".hex")[0];
             string body = record.Substring(0, record.Length - 2);
             Assert.StartsWith("S109D000000003412083C", body);
             Assert.Equal(body + HexCom.checkSum(body), record);
@@ -42,7 +42,7 @@ namespace norriFen.Tests
             Assert.Contains("main.c:3:", form.textBoxMessage.Text);
             Assert.DoesNotContain("Build successful", form.textBoxMessage.Text);
             Assert.Equal(form.richTextBox1.GetFirstCharIndexFromLine(2), form.richTextBox1.SelectionStart);
-            Assert.False(File.Exists(form.textBaseCtrl.m_CurentFilePath + ".hex"));
+            Assert.False(File.Exists(form.textBaseCtrl.m_CurrentFilePath + ".hex"));
         }
 
         [Fact]

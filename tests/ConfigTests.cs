@@ -28,7 +28,7 @@ namespace norriFen.Tests
             foreach (string text in new[] { "A", "B", "", "C", "A", "A" })
             {
                 box.Text = text;
-                Config.setCombBox(box);
+                Config.setComboBox(box);
             }
             Assert.Equal(new object[] { "A", "C", "B" }, box.Items.Cast<object>().ToArray());
         }
