@@ -44,12 +44,12 @@ namespace norriFen
         /// </summary>
         public static void create_lst_to_hex( string lstPath, string hexPath)
         {
-            Regex ganma1 = new Regex(@"([0-9a-f]{8}):\s+([0-9a-f]{8})\s+(.+)");
-            Regex ganma2 = new Regex(@"([0-9a-f]{8}):\s+([0-9a-f]{8})\s+([0-9a-f]{8})\s+(.+)");
-            Regex ganma3 = new Regex(@"([0-9a-f]{8}):\s+([0-9a-f]{8})\s+([0-9a-f]{8})\s+([0-9a-f]{8})\s+(.+)");
-            Regex ganma4 = new Regex(@"([0-9a-f]{8}):\s+([0-9a-f]{8})\s+([0-9a-f]{8})\s+([0-9a-f]{8})\s+([0-9a-f]{8})\s+(.+)");
+            Regex oneWord = new Regex(@"([0-9a-f]{8}):\s+([0-9a-f]{8})\s+(.+)");
+            Regex twoWords = new Regex(@"([0-9a-f]{8}):\s+([0-9a-f]{8})\s+([0-9a-f]{8})\s+(.+)");
+            Regex threeWords = new Regex(@"([0-9a-f]{8}):\s+([0-9a-f]{8})\s+([0-9a-f]{8})\s+([0-9a-f]{8})\s+(.+)");
+            Regex fourWords = new Regex(@"([0-9a-f]{8}):\s+([0-9a-f]{8})\s+([0-9a-f]{8})\s+([0-9a-f]{8})\s+([0-9a-f]{8})\s+(.+)");
             Regex head = new Regex(@"(.+)\s+(.+)\s+section\s+(.+):");
-            Regex dinit = new Regex(@"([0-9a-f]{8}) <(.+)>:");
+            Regex symbol = new Regex(@"([0-9a-f]{8}) <(.+)>:");
 
             string head_type = "";
 
@@ -82,7 +82,7 @@ namespace norriFen
                 }
                 if (head_type!=".dinit")
                 {
-                    m = dinit.Match(str);
+                    m = symbol.Match(str);
                     if (m != null && m.Success)
                     {
                         if (count > 0)
@@ -94,37 +94,37 @@ namespace norriFen
                 }
                 if (head_type != ".dinit")
                 {
-                    m = ganma1.Match(str);
+                    m = oneWord.Match(str);
                     if (m != null && m.Success)
                     {
-                        UInt32 log_addr = Convert.ToUInt32(m.Groups[1].Value, 16);
+                        UInt32 line_addr = Convert.ToUInt32(m.Groups[1].Value, 16);
                         Group hex = m.Groups[2];
                         if (start_addr == 0xffffffff)
                         {
                             bool condition = false;
                             // A new block only starts at an address inside one of these two
                             // ranges; lines outside them are skipped while no block is open.
-                            if (log_addr >= 0x80005000 && log_addr <= 0x80009FC0)
+                            if (line_addr >= 0x80005000 && line_addr <= 0x80009FC0)
                             {
                                 condition = true;
                             }
-                            if (log_addr >= 0x9D000000 && log_addr < 0x9D03F000)
+                            if (line_addr >= 0x9D000000 && line_addr < 0x9D03F000)
                             {
                                 condition = true;
                             }
                             if (condition)
                             {
-                                start_addr = next_addr = log_addr;
+                                start_addr = next_addr = line_addr;
                                 buf[count++] = Convert.ToUInt32(m.Groups[2].Value, 16);
-                                m = ganma2.Match(str);
+                                m = twoWords.Match(str);
                                 if (m != null && m.Success)
                                 {
                                     buf[count++] = Convert.ToUInt32(m.Groups[3].Value, 16);
-                                    m = ganma3.Match(str);
+                                    m = threeWords.Match(str);
                                     if (m != null && m.Success)
                                     {
                                         buf[count++] = Convert.ToUInt32(m.Groups[4].Value, 16);
-                                        m = ganma4.Match(str);
+                                        m = fourWords.Match(str);
                                         if (m != null && m.Success)
                                         {
                                             buf[count++] = Convert.ToUInt32(m.Groups[5].Value, 16);
@@ -138,16 +138,16 @@ namespace norriFen
                             // next_addr is the address of the last stored word, so the next
                             // contiguous word is at next_addr + 4; words that match neither branch
                             // are dropped.
-                            if (next_addr + 4 == log_addr)
+                            if (next_addr + 4 == line_addr)
                             {
                                 next_addr += 4;
                                 buf[count++] = Convert.ToUInt32(hex.Value, 16);
                             }
-                            else if (next_addr < log_addr)
+                            else if (next_addr < line_addr)
                             {
                                 // A forward gap is filled with zero words until the new address,
                                 // four words a record; addresses at or behind next_addr are ignored.
-                                while (next_addr + 4 < log_addr)
+                                while (next_addr + 4 < line_addr)
                                 {
                                     next_addr += 4;
                                     buf[count++] = 0;
@@ -157,7 +157,7 @@ namespace norriFen
                                         start_addr = next_addr + 4;
                                     }
                                 }
-                                next_addr = log_addr;
+                                next_addr = line_addr;
                                 buf[count++] = Convert.ToUInt32(hex.Value, 16);
                             }
                         }
