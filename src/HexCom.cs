@@ -109,7 +109,7 @@ namespace norriFen
             int ck = 0;
             for (int i = 0; i < s.Length; i++)
             {
-                ck += (int)(s[i]);
+                ck += s[i];
             }
             ck &= 0xff;
             ck = 256 - ck;

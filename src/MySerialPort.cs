@@ -154,7 +154,7 @@ namespace norriFen
 
                                 //ADCデータのサイズを取得
                                 string asciiByte = ""; // ASCII buffのサイズ取得用
-                                UmePlotForm.TextMode = buffThread[0] == (char)'T';
+                                UmePlotForm.TextMode = buffThread[0] == 'T';
                                 for (int i = UmePlotForm.TextMode ? 1 : 0; i < counter; i++)
                                 {
                                     asciiByte += ((char)buffThread[i]).ToString();      //文字列だけコピー

@@ -38,7 +38,7 @@ namespace norriFen
                 {
                     // Read can return fewer bytes than asked, so it loops until the whole file is
                     // in memory.
-                    int n = fis.Read(rbuff, offset, (int)rbuff.Length - offset);
+                    int n = fis.Read(rbuff, offset, rbuff.Length - offset);
                     offset += n;
                 } while (offset < rbuff.Length);
                 fis.Close();                
