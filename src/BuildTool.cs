@@ -82,34 +82,33 @@ namespace norriFen
 
             using (StreamWriter sw = new StreamWriter(batchFullPath, false, Encoding.GetEncoding(932)))
             {
-                String newline = "";
                 // The first line switches drive, for example "D:", because cd alone does not
                 // change the current drive in cmd.
                 sw.WriteLine(di.Root.ToString().TrimEnd('\\'));
                 sw.WriteLine("cd \"" + workingFullDirectory + "\"");
                 String s = @"set PATH="+sdkpath+"\\bin;%PATH%";
-                sw.WriteLine(s + newline);
+                sw.WriteLine(s);
                 // Old outputs are deleted first so a failed step cannot leave stale files that a
                 // later step or the hex conversion would pick up.
-                sw.WriteLine("if exist a.s   del a.s" + newline);
-                sw.WriteLine("if exist a.lst del a.lst" + newline);
-                sw.WriteLine("if exist a.o   del a.o" + newline);
-                sw.WriteLine("if exist a.elf del a.elf" + newline);
-                sw.WriteLine("if exist a.lst.txt del a.lst.txt" + newline);
+                sw.WriteLine("if exist a.s   del a.s");
+                sw.WriteLine("if exist a.lst del a.lst");
+                sw.WriteLine("if exist a.o   del a.o");
+                sw.WriteLine("if exist a.elf del a.elf");
+                sw.WriteLine("if exist a.lst.txt del a.lst.txt");
                 s = "xc32-gcc \"" + fi.Name + "\"";
                 s += @" -S -mprocessor=32MX270F256B -I""./include"">a.s";
-                sw.WriteLine(s + newline);
+                sw.WriteLine(s);
                 // Each step jumps past "echo OK" on a nonzero errorlevel, so OK is printed only
                 // after the last step succeeds.
                 sw.WriteLine("if  %errorlevel% neq 0 goto L_END");
                 s = @"xc32-as.exe -aml=""a.lst"" a.s -o a.o -I""./include""";
-                sw.WriteLine(s + newline);
+                sw.WriteLine(s);
                 sw.WriteLine("if  %errorlevel% neq 0 goto L_END");
                 s = @"xc32-ld.exe a.o -V -o a.elf -mprocessor=32MX270F256B -L """+sdkpath+@"\pic32mx\lib\proc\32MX270F256B""";
-                sw.WriteLine(s + newline);
+                sw.WriteLine(s);
                 sw.WriteLine("if  %errorlevel% neq 0 goto L_END");
                 s = @"xc32-objdump  -S a.elf>a.lst.txt";
-                sw.WriteLine(s + newline);
+                sw.WriteLine(s);
                 sw.WriteLine("echo OK");
                 sw.WriteLine(":L_END");
             }
@@ -133,22 +132,21 @@ namespace norriFen
 
             using (StreamWriter sw = new StreamWriter(batchFullPath, false, Encoding.GetEncoding(932)))
             {
-                String newline = "";
                 sw.WriteLine(di.Root.ToString().TrimEnd('\\'));
                 sw.WriteLine("cd \"" + workingFullDirectory + "\"");
                 String s = @"set PATH="+sdkpath+"\\bin;%PATH%";
-                sw.WriteLine(s + newline);
-                sw.WriteLine("if exist a.lst del a.lst" + newline);
-                sw.WriteLine("if exist a.o   del a.o" + newline);
-                sw.WriteLine("if exist a.elf del a.elf" + newline);
-                sw.WriteLine("if exist a.lst.txt del a.lst.txt" + newline);
+                sw.WriteLine(s);
+                sw.WriteLine("if exist a.lst del a.lst");
+                sw.WriteLine("if exist a.o   del a.o");
+                sw.WriteLine("if exist a.elf del a.elf");
+                sw.WriteLine("if exist a.lst.txt del a.lst.txt");
                 
                 s = "xc32-gcc -G0 -g -mprocessor=32MX270F256B -O0 -falign-functions -mno-mips16 -falign-labels -S -I\"./include\" ";
                 s += "\"" + fi.Name + "\"";
-                sw.WriteLine(s + newline);
+                sw.WriteLine(s);
                 sw.WriteLine("if  %errorlevel% neq 0 goto L_END");
                 s = @"xc32-as.exe -achmls=""a.lst"" -o a.o -I""./include"" """ + fileName+@".s""";
-                sw.WriteLine(s + newline);
+                sw.WriteLine(s);
                 sw.WriteLine("if  %errorlevel% neq 0 goto L_END");
                 s = @"xc32-ld.exe a.o";
                 s += " -V -o a.elf -mprocessor=32MX270F256B";
@@ -165,10 +163,10 @@ namespace norriFen
                 {
                     s += " --script ./mylinkerscript.ld";
                 }
-                sw.WriteLine(s + newline);
+                sw.WriteLine(s);
                 sw.WriteLine("if  %errorlevel% neq 0 goto L_END");
                 s = @"xc32-objdump -D a.elf>a.lst.txt";
-                sw.WriteLine(s + newline);
+                sw.WriteLine(s);
                 sw.WriteLine("echo OK");
                 sw.WriteLine(":L_END");
             }

@@ -81,9 +81,7 @@ namespace norriFen
             {
                 foreach (string key in dic.Keys)
                 {
-                    string val = dic[key];
-                    string lin = string.Format("{0}={1}",key,val);
-                    sw.WriteLine(lin);
+                    sw.WriteLine(string.Format("{0}={1}",key,dic[key]));
                 }
             }
         }

@@ -153,10 +153,7 @@ namespace norriFen
 
             while (sr.Peek() != -1)
             {
-                string buff;
-                string buff1 = sr.ReadLine();
-
-                buff = buff1.Trim();
+                string buff = sr.ReadLine().Trim();
 
                 byte[] buffer = Encoding.ASCII.GetBytes(buff);// ".\r\n"
 

@@ -40,12 +40,7 @@ namespace norriFen
             {
                 throw new Exception("保存ファイル名が設定されていません。");
             }
-            string tmp_s = text.Text;
-            System.Text.Encoding enc;
-            enc = System.Text.Encoding.GetEncoding(932);
-            byte[] byteDataText;
-
-            byteDataText = enc.GetBytes(tmp_s);
+            byte[] byteDataText = System.Text.Encoding.GetEncoding(932).GetBytes(text.Text);
             //以下の２文は、StreamWriterと交換で使える（ファイルのクリエイト）
             using (FileStream fs = System.IO.File.Create(m_CurrentFilePath))
             {

@@ -76,8 +76,7 @@ namespace norriFen
                     {
                         hexWrite(sw, ref start_addr, buf, ref count); 
                     }
-                    string head_str = m.Groups[3].Value;
-                    head_type = head_str;
+                    head_type = m.Groups[3].Value;
                     continue;
                 }
                 if (head_type!=".dinit")
