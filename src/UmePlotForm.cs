@@ -60,7 +60,7 @@ namespace norriFen
                 return;
             }
             dataCount++;
-            Wave.WriteData0(data,out_channel_bits==3 ? 2 : 1);
+            Wave.WriteData(data,out_channel_bits==3 ? 2 : 1);
             if (out_channel_bits==3)
             {
                 int cnt = (dataCount - 1) / 2 + 1;

@@ -23,7 +23,7 @@ namespace norriFen
             }
         }
 
-        public static void WriteData0(short data, int channels)
+        public static void WriteData(short data, int channels)
         {
             lock (lockObject)
             {
